@@ -89,9 +89,9 @@ namespace CoLISTools
       colInfoTitle.Width = 400;
       colInfoTitle.ReadOnly = true;
       colInfoTitle.DefaultCellStyle.BackColor = Color.WhiteSmoke;
-      colInfoTitle.LinkBehavior = LinkBehavior.HoverUnderline;
       colInfoTitle.TrackVisitedState = true;
       dataGridViewInfo.Columns.Add(colInfoTitle);
+      colInfoTitle.LinkBehavior = LinkBehavior.HoverUnderline;
 
       DataGridViewTextBoxColumn colInfoId = new DataGridViewTextBoxColumn();
       colInfoId.Name = Properties.Resources.COLNAM_INFOID;
