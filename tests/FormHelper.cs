@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Reflection;
+using System.Resources;
+using System.Windows.Forms;
+using CoLISTools;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CoLISTools.Tests
+{
+  /// <summary>
+  /// Opens the real MainForm and reaches its private parts the way the program joins them.
+  /// </summary>
+  internal static class FormHelper
+  {
+    private const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+    private static readonly ResourceManager resources = new ResourceManager("CoLISTools.Properties.Resources", typeof(MainForm).Assembly);
+
+    public static string Res(string name)
+    {
+      return resources.GetString(name);
+    }
+
+    public static SettingsBase Settings
+    {
+      get { return (SettingsBase)typeof(MainForm).Assembly.GetType("CoLISTools.Properties.Settings").GetProperty("Default", All).GetValue(null); }
+    }
+
+    /// <summary>
+    /// The folder MainForm keeps its XML tables in, as it computes it.
+    /// </summary>
+    public static string DataDir
+    {
+      get
+      {
+        using (MainForm form = new MainForm())
+        {
+          return (string)Call(form, "getUserConfigDirPath");
+        }
+      }
+    }
+
+    public static void ClearTables()
+    {
+      string dir = DataDir;
+      foreach (string name in new[] { "authTbl", "reqTbl", "appDataTbl", "infoTbl", "tktTbl" })
+      {
+        File.Delete(dir + "\\" + name + ".xml");
+      }
+    }
+
+    /// <summary>
+    /// Shows the form and lets its Shown handler run. Settings are given as name, value pairs and
+    /// set after the constructor, whose Upgrade reloads them.
+    /// </summary>
+    public static MainForm Open(params string[] settings)
+    {
+      // As on the program's UI thread, awaits in the form come back through the message loop.
+      System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+      MainForm form = new MainForm();
+      for (int i = 0; i < settings.Length; i += 2)
+      {
+        Settings[settings[i]] = settings[i + 1];
+      }
+      form.Show();
+      Pump(300);
+      return form;
+    }
+
+    public static void Pump(int milliseconds)
+    {
+      DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+      do
+      {
+        Application.DoEvents();
+        System.Threading.Thread.Sleep(10);
+      } while (DateTime.Now < end);
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+      return (T)target.GetType().GetField(field, All).GetValue(target);
+    }
+
+    public static object Call(object target, string method, params object[] args)
+    {
+      try
+      {
+        return target.GetType().GetMethod(method, All).Invoke(target, args);
+      }
+      catch (TargetInvocationException e)
+      {
+        throw e.InnerException;
+      }
+    }
+
+    /// <summary>
+    /// Raises the Click of a control or menu item through its own wiring.
+    /// </summary>
+    public static void Click(object target, string field)
+    {
+      object item = target.GetType().GetField(field, All).GetValue(target);
+      Call(item, "OnClick", EventArgs.Empty);
+    }
+
+    public static string Message(MainForm form)
+    {
+      return Get<RichTextBox>(form, "richTextBoxMessage").Text;
+    }
+
+    /// <summary>
+    /// Answers every message box that opens from now on with the given result and keeps their
+    /// texts, until the returned timer is disposed.
+    /// </summary>
+    public static Timer Answer(DialogResult result, List<string> texts)
+    {
+      Timer timer = new Timer();
+      timer.Interval = 100;
+      timer.Tick += (sender, e) =>
+      {
+        foreach (Form box in Application.OpenForms)
+        {
+          FieldInfo text = box.GetType().GetField("msgbox_text", All);
+          if (text != null && box.DialogResult == DialogResult.None)
+          {
+            texts.Add((string)text.GetValue(box));
+            box.DialogResult = result;
+            return;
+          }
+        }
+      };
+      timer.Start();
+      return timer;
+    }
+  }
+}
