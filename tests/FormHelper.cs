@@ -20,6 +20,38 @@ namespace CoLISTools.Tests
     private const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
     private static readonly ResourceManager resources = new ResourceManager("CoLISTools.Properties.Resources", typeof(MainForm).Assembly);
 
+    private static string portalUrl;
+
+    /// <summary>
+    /// The portal stand-in, started once on a free localhost port with the sample data.
+    /// </summary>
+    public static string PortalUrl
+    {
+      get
+      {
+        if (portalUrl == null)
+        {
+          portalUrl = FreeUrl();
+          string[] args = { "portal-data.xml", portalUrl };
+          new System.Threading.Thread(() => Portal.Program.Main(args)) { IsBackground = true }.Start();
+          System.Threading.Thread.Sleep(500);
+        }
+        return portalUrl;
+      }
+    }
+
+    /// <summary>
+    /// A localhost URL that nothing listens on.
+    /// </summary>
+    public static string FreeUrl()
+    {
+      System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+      listener.Start();
+      int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+      listener.Stop();
+      return "http://localhost:" + port + "/";
+    }
+
     public static string Res(string name)
     {
       return resources.GetString(name);
@@ -54,9 +86,38 @@ namespace CoLISTools.Tests
     }
 
     /// <summary>
-    /// Shows the form and lets its Shown handler run. Settings are given as name, value pairs and
+    /// Saves one of MainForm's tables (key, value pairs) as a run of the program would.
+    /// </summary>
+    public static void WriteTable(string name, params string[] pairs)
+    {
+      SerializableDictionary<string, string> table = new SerializableDictionary<string, string>();
+      for (int i = 0; i < pairs.Length; i += 2)
+      {
+        table.Add(pairs[i], pairs[i + 1]);
+      }
+      using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(DataDir + "\\" + name + ".xml"))
+      {
+        table.WriteXml(writer);
+      }
+    }
+
+    public static SerializableDictionary<string, string> ReadTable(string name)
+    {
+      SerializableDictionary<string, string> table = new SerializableDictionary<string, string>();
+      using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(DataDir + "\\" + name + ".xml"))
+      {
+        table.ReadXml(reader);
+      }
+      return table;
+    }
+
+    /// <summary>
+    /// Shows the form and lets its Shown handler run, answering its message boxes (kept in
+    /// StartBoxes) with OK. Settings are given as name, value pairs and
     /// set after the constructor, whose Upgrade reloads them.
     /// </summary>
+    public static readonly List<string> StartBoxes = new List<string>();
+
     public static MainForm Open(params string[] settings)
     {
       // As on the program's UI thread, awaits in the form come back through the message loop.
@@ -66,8 +127,12 @@ namespace CoLISTools.Tests
       {
         Settings[settings[i]] = settings[i + 1];
       }
-      form.Show();
-      Pump(300);
+      StartBoxes.Clear();
+      using (Answer(DialogResult.OK, StartBoxes))
+      {
+        form.Show();
+        Pump(300);
+      }
       return form;
     }
 

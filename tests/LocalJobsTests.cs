@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml;
 using CoLISTools;
 using Xunit;
 using static CoLISTools.Tests.FormHelper;
@@ -24,18 +23,11 @@ namespace CoLISTools.Tests
     public void StartLoadsSavedRequestsShowsHintAndHidesToolsTab()
     {
       // A request history saved by an earlier run: the pending-licence note and picture follow.
-      SerializableDictionary<string, string> reqTbl = new SerializableDictionary<string, string>();
-      reqTbl.Add("P001", "Plan A\t5\t10\tORD1\t2026/01/01\tP001\tplanA\tODL");
-      using (XmlWriter writer = XmlWriter.Create(DataDir + "\\reqTbl.xml"))
-      {
-        reqTbl.WriteXml(writer);
-      }
+      WriteTable("reqTbl", "P001", "Plan A\t5\t10\tORD1\t2026/01/01\tP001\tplanA\tODL");
 
-      List<string> boxes = new List<string>();
-      using (Answer(DialogResult.OK, boxes))
       using (MainForm form = Open())
       {
-        Assert.Equal(new[] { Res("MSGBOX0010") }, boxes);
+        Assert.Equal(new[] { Res("MSGBOX0010") }, StartBoxes);
         Assert.Equal(Res("ERRMSG0019"), Message(form));
         Assert.True(Get<PictureBox>(form, "pictureBoxAdaptLic").Visible);
         TabControl tabs = Get<TabControl>(form, "tabControlMain");
