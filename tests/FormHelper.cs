@@ -34,9 +34,25 @@ namespace CoLISTools.Tests
           portalUrl = FreeUrl();
           string[] args = { "portal-data.xml", portalUrl };
           new System.Threading.Thread(() => Portal.Program.Main(args)) { IsBackground = true }.Start();
-          System.Threading.Thread.Sleep(500);
+          for (int i = 0; i < 50 && !Listening(portalUrl); i++)
+          {
+            System.Threading.Thread.Sleep(100);
+          }
         }
         return portalUrl;
+      }
+    }
+
+    private static bool Listening(string url)
+    {
+      try
+      {
+        new System.Net.Sockets.TcpClient("localhost", new Uri(url).Port).Close();
+        return true;
+      }
+      catch (System.Net.Sockets.SocketException)
+      {
+        return false;
       }
     }
 
