@@ -75,19 +75,15 @@ unsigned int GetPrivateProfileString(const char *app, const char *key, const cha
       break;
     }
   }
+  if (fp != NULL)
+    fclose(fp);
   if (size == 0)
-  {
-    if (fp != NULL)
-      fclose(fp);
     return 0;
-  }
   len = strlen(found);
   if (len > size - 1)
     len = size - 1;
   memcpy(ret, found, len);
   ret[len] = '\0';
-  if (fp != NULL)
-    fclose(fp);
   return (unsigned int)len;
 }
 

@@ -81,23 +81,28 @@ namespace CoLISTools.Tests
     /// <summary>
     /// The folder MainForm keeps its XML tables in, as it computes it.
     /// </summary>
+    private static string dataDir;
+
     public static string DataDir
     {
       get
       {
-        using (MainForm form = new MainForm())
+        if (dataDir == null)
         {
-          return (string)Call(form, "getUserConfigDirPath");
+          using (MainForm form = new MainForm())
+          {
+            dataDir = (string)Call(form, "getUserConfigDirPath");
+          }
         }
+        return dataDir;
       }
     }
 
     public static void ClearTables()
     {
-      string dir = DataDir;
       foreach (string name in new[] { "authTbl", "reqTbl", "appDataTbl", "infoTbl", "tktTbl" })
       {
-        File.Delete(dir + "\\" + name + ".xml");
+        File.Delete(DataDir + "\\" + name + ".xml");
       }
     }
 
