@@ -1,4 +1,5 @@
-# make test: builds the program, the stand-ins in stubs/ and the tests, then runs the tests.
+# make test: builds the program, the stand-ins in stubs/ and the tests, then runs the tests, with
+# Mono's registry kept in tests/bin.
 # make run: builds them, then starts the portal stand-in on its sample data and the program, and
 # stops the stand-in when the program closes.
 OUT = src/bin/Debug/net48
@@ -12,7 +13,7 @@ build:
 	dotnet build tests
 
 test: build
-	$(RUNENV) xvfb-run -a dotnet test tests --no-build
+	$(RUNENV) MONO_REGISTRY_PATH=$(CURDIR)/tests/bin/registry xvfb-run -a dotnet test tests --no-build
 
 run: build
 	mono stubs/Portal/bin/Debug/net48/Portal.exe stubs/portal-data.xml & portal=$$!; \

@@ -479,10 +479,10 @@ namespace CoLISTools
             string[] contPeriod = locTktItem.Value.Split('-');
             // Overlap is found by string comparison of the stored "from-to" period against the
             // picker text, so the stored dates and the picker's custom format must share one
-            // zero-padded year-first layout. Only the endpoints of the new range are tested, so a
-            // stored period lying wholly inside the new range is not caught.
+            // zero-padded year-first layout.
             if ((contPeriod[0].CompareTo(fromDate) <= 0 && contPeriod[1].CompareTo(fromDate) >= 0) ||
-                (contPeriod[0].CompareTo(toDate) <= 0 && contPeriod[1].CompareTo(toDate) >= 0))
+                (contPeriod[0].CompareTo(toDate) <= 0 && contPeriod[1].CompareTo(toDate) >= 0) ||
+                (contPeriod[0].CompareTo(fromDate) >= 0 && contPeriod[1].CompareTo(toDate) <= 0))
             {
               errFlg = true;
               break;
@@ -1377,15 +1377,15 @@ namespace CoLISTools
     private string getServiceDirPath(string serviceName)
     {
       // ImagePath is cut back to its last backslash, so the result always ends with "\". It is
-      // empty when the service or value is missing. A quoted ImagePath keeps its leading quote in
-      // the folder.
+      // empty when the service or value is missing. The leading quote of a quoted ImagePath is
+      // dropped.
       string dirPath = (string)Registry.GetValue(
         @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\" + serviceName + @"\",
         "ImagePath", string.Empty);
 
       if (dirPath != null)
       {
-        dirPath = dirPath.Substring(0, dirPath.LastIndexOf(@"\") + 1);
+        dirPath = dirPath.Substring(0, dirPath.LastIndexOf(@"\") + 1).TrimStart('"');
       }
       else
       {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using CoLISTools;
+using Microsoft.Win32;
 using Xunit;
 using static CoLISTools.Tests.FormHelper;
 
@@ -65,7 +66,7 @@ namespace CoLISTools.Tests
     }
 
     [Fact]
-    public void ToolButtonsSayToolsAreMissingWithoutTheService()
+    public void ToolButtonsStartTheServiceToolsOrSayTheyAreMissing()
     {
       using (MainForm form = Open())
       {
@@ -73,6 +74,21 @@ namespace CoLISTools.Tests
         Assert.Equal(Res("ERRMSG0015"), Message(form));
         Click(form, "buttonStartCIDGenerator");
         Assert.Equal(Res("ERRMSG0015"), Message(form));
+
+        // A service installed in a folder with spaces has a quoted image path.
+        string folder = Path.Combine(Path.GetTempPath(), "License Manager");
+        Directory.CreateDirectory(folder);
+        File.Copy("/bin/true", Path.Combine(folder, "LMTools.exe"), true);
+        Registry.SetValue(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\LicManSvc", "ImagePath", "\"" + folder.Replace('/', '\\') + "\\LicManSvc.exe\"");
+        try
+        {
+          Click(form, "buttonStartLMTools");
+          Assert.Equal(string.Empty, Message(form));
+        }
+        finally
+        {
+          Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\LicManSvc");
+        }
       }
     }
 

@@ -218,9 +218,22 @@ namespace CoLISTools.Tests
         Assert.Equal(Res("ERRMSG0006"), Message(form));
 
         // A period of this plan already in the licence file overlaps today's start.
-        Get<SerializableDictionary<string, string>>(form, "locTktTbl").Add("x,DESIGN,", "2026/01/01-2099/12/31");
+        SerializableDictionary<string, string> periods = Get<SerializableDictionary<string, string>>(form, "locTktTbl");
+        periods.Add("x,DESIGN,", "2026/01/01-2099/12/31");
         Check(form, "P1001", true);
         Click(form, "buttonTicketRequest");
+        Assert.Equal(Res("ERRMSG0007"), Message(form));
+
+        // So does one lying wholly inside the new range.
+        DateTimePicker from = Get<DateTimePicker>(form, "dateTimePickerFrom");
+        string tomorrow = from.Value.AddDays(1).ToString(from.CustomFormat);
+        periods["x,DESIGN,"] = tomorrow + "-" + tomorrow;
+        Get<DataGridView>(form, "dataGridViewTicketInfo")[Res("COLNAM_TKTNUMINPUT"), Row(form, "P1001")].Value = "3";
+        Call(form, "recalPeriodTo");
+        using (Answer(DialogResult.Cancel, new List<string>()))
+        {
+          Click(form, "buttonTicketRequest");
+        }
         Assert.Equal(Res("ERRMSG0007"), Message(form));
       }
     }
