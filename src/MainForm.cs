@@ -1180,10 +1180,8 @@ namespace CoLISTools
         richTextBoxMessage.Text = Properties.Resources.ERRMSG0010;
         return;
       }
-      // The cache is used only when offline and the grid already had rows. At startup the grid is
-      // empty, so tktTbl stays an empty document and the list is built from reqIDTbl alone, which
-      // needs a response element first. In practice nothing is shown until a web refresh.
-      if (!webAccess && File.Exists(getUserConfigDirPath() + "\\tktTbl.xml") && !errFlg && dataGridViewTicketInfo.Rows.Count > 0)
+      // Offline, the list is built from the copy saved by the last web refresh.
+      if (!webAccess && File.Exists(getUserConfigDirPath() + "\\tktTbl.xml") && !errFlg)
       {
         tktTbl = XDocument.Load(getUserConfigDirPath() + "\\tktTbl.xml");
       }
@@ -1645,9 +1643,9 @@ namespace CoLISTools
         while (!reader.EndOfStream)
         {
           buffer = reader.ReadLine();
-          // The table rows end at the first line that starts with "*". An empty line throws here,
-          // because Substring(0, 1) needs at least one character.
-          if (!buffer.Substring(0, 1).Equals("*"))
+          // The table rows end at the first line that starts with "*", or at an empty line, which
+          // has no second field.
+          if (!buffer.StartsWith("*", StringComparison.Ordinal))
           {
             string[] bufArr1 = buffer.Split(',');
             if (bufArr1.Length <= 1)
@@ -1731,9 +1729,8 @@ namespace CoLISTools
           }
 
           svc.Stop();
-          // The pause after Stop gives the service time to stop; Stop does not wait, and Start on
-          // a service still stopping throws.
-          Thread.Sleep(2000);
+          // Stop does not wait, and Start on a service still stopping throws.
+          svc.WaitForStatus(ServiceControllerStatus.Stopped);
           svc.Start();
         }
         else if (svc.Status == ServiceControllerStatus.Stopped)
@@ -1756,10 +1753,10 @@ namespace CoLISTools
         else if (svc.Status == ServiceControllerStatus.Paused)
         {
           svc.Continue();
-          Thread.Sleep(2000);
+          svc.WaitForStatus(ServiceControllerStatus.Running);
 
           svc.Stop();
-          Thread.Sleep(2000);
+          svc.WaitForStatus(ServiceControllerStatus.Stopped);
 
           WritePrivateProfileString("LICENSE", "Domain", "ODP", licsvcCfgFile);
           svc.Start();
@@ -2350,9 +2347,9 @@ namespace CoLISTools
       // ごみ情報をクリア
       richTextBoxMessage.Text = string.Empty;
 
-      // Only a single file is accepted; more than one shows an error.
+      // Only a single file is accepted; more than one, or a folder, shows an error.
       string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-      if (files.Length > 1)
+      if (files.Length > 1 || Directory.Exists(files[0]))
       {
         richTextBoxMessage.Text = Properties.Resources.ERRMSG0009;
         e.Effect = DragDropEffects.None;
@@ -2454,8 +2451,8 @@ namespace CoLISTools
           reqIDTbl.Clear();
           writeReqIDTbl();
 
-          // Offline reload: with the history just cleared, this shows no pending mark, and with an
-          // empty grid it can show nothing.
+          // Offline reload from the saved copy: with the history just cleared, this shows no
+          // pending mark.
           refreshTktInfo(false);
 
           // ライセンスアダプトフラグON
