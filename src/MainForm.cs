@@ -16,7 +16,6 @@ using System.ServiceProcess;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Drawing;
-using System.Threading;
 using System.Web;
 using CoLISTools.Properties;
 
@@ -1436,7 +1435,6 @@ namespace CoLISTools
     {
       authKeyTbl.Clear();
 
-      Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
       authKeyFilePath = getUserConfigDirPath() + "\\authTbl.xml";
 
       if (File.Exists(authKeyFilePath))
@@ -1477,7 +1475,6 @@ namespace CoLISTools
     {
       reqIDTbl.Clear();
 
-      Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
       reqIDFilePath = getUserConfigDirPath() + "\\reqTbl.xml";
 
       if (File.Exists(reqIDFilePath))
@@ -1517,7 +1514,6 @@ namespace CoLISTools
     {
       appDataTbl.Clear();
 
-      Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
       appDataFilePath = getUserConfigDirPath() + "\\appDataTbl.xml";
 
       if (File.Exists(appDataFilePath))
