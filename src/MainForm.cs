@@ -123,48 +123,48 @@ namespace CoLISTools
       dataGridViewTicketInfo.Font = new Font(dataGridViewInfo.Font.Name, 9.25f, FontStyle.Bold);
       dataGridViewTicketInfo.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 
-      DataGridViewCheckBoxColumn checkboxcolmun = new DataGridViewCheckBoxColumn();
-      checkboxcolmun.Name = Properties.Resources.COLNAM_SELECT;
-      checkboxcolmun.Frozen = true;
-      checkboxcolmun.HeaderText = "";
-      checkboxcolmun.Width = 20;
-      checkboxcolmun.SortMode = DataGridViewColumnSortMode.NotSortable;
-      dataGridViewTicketInfo.Columns.Add(checkboxcolmun);
+      DataGridViewCheckBoxColumn selectColumn = new DataGridViewCheckBoxColumn();
+      selectColumn.Name = Properties.Resources.COLNAM_SELECT;
+      selectColumn.Frozen = true;
+      selectColumn.HeaderText = "";
+      selectColumn.Width = 20;
+      selectColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+      dataGridViewTicketInfo.Columns.Add(selectColumn);
 
       // 認証キー
-      DataGridViewTextBoxColumn textcol = new DataGridViewTextBoxColumn();
-      textcol.Name = Properties.Resources.COLNAM_AUTHKEY;
-      textcol.HeaderText = Properties.Resources.COLNAM_AUTHKEY;
-      textcol.Frozen = true;
-      textcol.Width = 100;
-      textcol.ReadOnly = true;
-      textcol.Visible = false;
-      textcol.HeaderCell.Style.ForeColor = Color.SeaGreen;
-      textcol.SortMode = DataGridViewColumnSortMode.NotSortable;
-      dataGridViewTicketInfo.Columns.Add(textcol);
+      DataGridViewTextBoxColumn authKeyColumn = new DataGridViewTextBoxColumn();
+      authKeyColumn.Name = Properties.Resources.COLNAM_AUTHKEY;
+      authKeyColumn.HeaderText = Properties.Resources.COLNAM_AUTHKEY;
+      authKeyColumn.Frozen = true;
+      authKeyColumn.Width = 100;
+      authKeyColumn.ReadOnly = true;
+      authKeyColumn.Visible = false;
+      authKeyColumn.HeaderCell.Style.ForeColor = Color.SeaGreen;
+      authKeyColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+      dataGridViewTicketInfo.Columns.Add(authKeyColumn);
 
       // 利用ライセンス数
-      DataGridViewNumTextBoxColumn numbercol = new DataGridViewNumTextBoxColumn();
-      numbercol.Name = Properties.Resources.COLNAM_TKTNUMINPUT;
-      numbercol.HeaderText = Properties.Resources.COLNAM_TKTNUMINPUT;
-      numbercol.Frozen = true;
-      numbercol.Width = 48;
-      numbercol.HeaderCell.Style.ForeColor = Color.SeaGreen;
-      numbercol.ReadOnly = true;
-      numbercol.Visible = false;
-      numbercol.SortMode = DataGridViewColumnSortMode.NotSortable;
-      numbercol.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-      numbercol.ToolTipText = string.Empty;
-      dataGridViewTicketInfo.Columns.Add(numbercol);
+      DataGridViewNumTextBoxColumn tktNumInputColumn = new DataGridViewNumTextBoxColumn();
+      tktNumInputColumn.Name = Properties.Resources.COLNAM_TKTNUMINPUT;
+      tktNumInputColumn.HeaderText = Properties.Resources.COLNAM_TKTNUMINPUT;
+      tktNumInputColumn.Frozen = true;
+      tktNumInputColumn.Width = 48;
+      tktNumInputColumn.HeaderCell.Style.ForeColor = Color.SeaGreen;
+      tktNumInputColumn.ReadOnly = true;
+      tktNumInputColumn.Visible = false;
+      tktNumInputColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+      tktNumInputColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+      tktNumInputColumn.ToolTipText = string.Empty;
+      dataGridViewTicketInfo.Columns.Add(tktNumInputColumn);
 
       // 要求済み
-      DataGridViewTextBoxColumn reqcol = new DataGridViewTextBoxColumn();
-      reqcol.Name = Properties.Resources.COLNAM_REQ;
-      reqcol.HeaderText = Properties.Resources.COLNAM_REQ;
-      reqcol.Width = 41;
-      reqcol.ReadOnly = true;
-      reqcol.DefaultCellStyle.BackColor = Color.WhiteSmoke;
-      dataGridViewTicketInfo.Columns.Add(reqcol);
+      DataGridViewTextBoxColumn reqColumn = new DataGridViewTextBoxColumn();
+      reqColumn.Name = Properties.Resources.COLNAM_REQ;
+      reqColumn.HeaderText = Properties.Resources.COLNAM_REQ;
+      reqColumn.Width = 41;
+      reqColumn.ReadOnly = true;
+      reqColumn.DefaultCellStyle.BackColor = Color.WhiteSmoke;
+      dataGridViewTicketInfo.Columns.Add(reqColumn);
 
       // 契約製品
       DataGridViewTextBoxColumn planColumn = new DataGridViewTextBoxColumn();
