@@ -31,13 +31,9 @@ namespace CoLISTools
     /// Key: order number; value: auth key. Saved to authTbl.xml in the user config folder.
     /// </summary>
     private SerializableDictionary<string, string> authKeyTbl;
-    // キー：注文番号、値：認証キー
-    private SerializableDictionary<string, string> reqIDTbl;
-    // キー：購入ID、値：購入情報（タブ区切り）
-    private SerializableDictionary<string, string> locTktTbl;
-    // キー：契約有効期間＋プラン名、値：契約有効期間
-    private SerializableDictionary<string, string> appDataTbl;
-    // キー：データ種別、値：データ
+    private SerializableDictionary<string, string> reqIDTbl; // キー：購入ID、値：購入情報（タブ区切り）
+    private SerializableDictionary<string, string> locTktTbl; // キー：契約有効期間＋プラン名、値：契約有効期間
+    private SerializableDictionary<string, string> appDataTbl; // キー：データ種別、値：データ
     private string authKeyFilePath = string.Empty;
     private string reqIDFilePath = string.Empty;
     private string appDataFilePath = string.Empty;
