@@ -246,7 +246,7 @@ namespace CoLISTools
       // The tool tab is hidden at startup.
       tabPageManager.ChangeTabPageVisible(1, false);
       groupBoxInfo.Text = Properties.Resources.GRPBOX_INFORMATION;
-      string compName = System.Environment.MachineName;
+      string compName = Environment.MachineName;
       groupBoxUseStatus.Text = string.Format(Properties.Resources.GRPBOX_USESTATUS, compName);
       groupBoxTktInfo.Text = Properties.Resources.GRPBOX_TKTINFO;
       buttonGetInfo.Text = Properties.Resources.BUTTON_GETINFO;
@@ -1072,7 +1072,7 @@ namespace CoLISTools
           if (appDataTbl.ContainsKey(CommonConstants.AppDataKey.INFOLATESTUPDDATE) &&
               appDataTbl[CommonConstants.AppDataKey.INFOLATESTUPDDATE] != null)
           {
-            labelLatestDateInfo.Text = appDataTbl[CommonConstants.AppDataKey.INFOLATESTUPDDATE].ToString();
+            labelLatestDateInfo.Text = appDataTbl[CommonConstants.AppDataKey.INFOLATESTUPDDATE];
           }
 
           // ソート処理追加（公開日時を降順（新しい順））
@@ -1305,7 +1305,7 @@ namespace CoLISTools
           if (appDataTbl.ContainsKey(CommonConstants.AppDataKey.TKTINFOLATESTUPDDATE) &&
               appDataTbl[CommonConstants.AppDataKey.TKTINFOLATESTUPDDATE] != null)
           {
-            labelLatestDateTicket.Text = appDataTbl[CommonConstants.AppDataKey.TKTINFOLATESTUPDDATE].ToString();
+            labelLatestDateTicket.Text = appDataTbl[CommonConstants.AppDataKey.TKTINFOLATESTUPDDATE];
           }
 
           // ソートして再表示（ソート前にソートした列をソートしておくことで直前のソートを保持）
@@ -1757,17 +1757,17 @@ namespace CoLISTools
 
       // Open license tool windows are closed and reopened minimized so they pick up the restarted
       // service. A window that does not close within 5 seconds is left running and not relaunched.
-      foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName("LMTools"))
+      foreach (Process p in Process.GetProcessesByName("LMTools"))
       {
         p.CloseMainWindow();
         p.WaitForExit(5000);
         if (p.HasExited && File.Exists(servicePath + "LMTools.exe"))
         {
-          System.Diagnostics.ProcessStartInfo proc2 = new System.Diagnostics.ProcessStartInfo();
-          proc2.FileName = servicePath + "LMTools.exe";
-          proc2.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
+          ProcessStartInfo lmToolsStartInfo = new ProcessStartInfo();
+          lmToolsStartInfo.FileName = servicePath + "LMTools.exe";
+          lmToolsStartInfo.WindowStyle = ProcessWindowStyle.Minimized;
 
-          System.Diagnostics.Process.Start(proc2);
+          Process.Start(lmToolsStartInfo);
         }
       }
     }
@@ -1802,14 +1802,14 @@ namespace CoLISTools
 
         if (File.Exists(batFilePath))
         {
-          System.Diagnostics.ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo()
+          ProcessStartInfo processStartInfo = new ProcessStartInfo()
           {
-            WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden,
+            WindowStyle = ProcessWindowStyle.Hidden,
             WorkingDirectory = batDirPath,
             FileName = batFilePath
           };
           // The batch is started and not awaited, so its result is never checked.
-          System.Diagnostics.Process.Start(processStartInfo);
+          Process.Start(processStartInfo);
         }
       }
     }
