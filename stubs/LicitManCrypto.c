@@ -2,7 +2,7 @@
  * Stand-in for GenerateCID of the licence maker's crypto library
  * (LicitManCrypto.dll), which cannot be had here. It returns an ID computed
  * from this machine's host name, in a static buffer, instead of the maker's
- * computer ID. Mono finds it as libLicitManCrypto.so beside the program.
+ * computer ID. Mono finds it as stubs/bin/libLicitManCrypto.so through LD_LIBRARY_PATH.
  */
 #include <stdio.h>
 #include <unistd.h>
